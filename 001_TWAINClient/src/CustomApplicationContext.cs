@@ -21,7 +21,7 @@ namespace TWAINClient
         private SettingsForm settingsForm;
         private IContainer components;
         private NotifyIcon notifyIcon;
-        private static IniFile MyIni = new IniFile(@"C:\ClioSensor\ClioSensor.ini");
+        internal static IniFile MyIni = new IniFile(@"C:\ClioSensor\ClioSensor.ini");
         private static readonly string DefaultTooltip = "Clio Connect"; //assign the name to the tooltip
 
         public CustomApplicationContext()
@@ -39,7 +39,7 @@ namespace TWAINClient
 
         private static void DeletePassFile()
         {
-            var passFile = @"C:\Clio TWAIN\transfer.pass";
+            var passFile = Path.Combine(@"C:\Clio TWAIN", "transfer.pass");
 
             if (File.Exists(passFile))
             {
@@ -105,9 +105,10 @@ namespace TWAINClient
             // Only one rotated log is kept. If a .old file survives the seven-day cleanup above,
             // the current log keeps growing until a later start. The cleanup must run before this
             // move.
-            if (File.Exists(@"C:\ClioSensor\ClioSensor.log") && !File.Exists(@"C:\ClioSensor\ClioSensor.log.old"))
+            var log = Path.Combine(@"C:\ClioSensor", "ClioSensor.log");
+            if (File.Exists(log) && !File.Exists(log + ".old"))
             {
-                File.Move(@"C:\ClioSensor\ClioSensor.log", @"C:\ClioSensor\ClioSensor.log.old");
+                File.Move(log, log + ".old");
             }
         }
 

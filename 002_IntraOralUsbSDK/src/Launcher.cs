@@ -169,6 +169,7 @@ namespace IntraOralUsbSDK
                 System.Drawing.Point loc = dlg.Location;
                 loc.X += 200;
                 loc.Y += 200;
+                dlg.Location = loc;
                 Application.Run(dlg);
             }
         }

@@ -33,7 +33,7 @@ namespace TWAINClient.Source
             int index = FindKey(lines, key, section);
             if (index < 0)
             {
-                int start = lines.FindIndex(line => SectionName(line) != null && SectionName(line).Equals(section, StringComparison.OrdinalIgnoreCase));
+                int start = lines.FindIndex(line => string.Equals(SectionName(line), section, StringComparison.OrdinalIgnoreCase));
                 if (start < 0)
                     lines.Add("[" + section + "]");
                 int next = start < 0 ? -1 : lines.FindIndex(start + 1, line => SectionName(line) != null);
@@ -61,8 +61,9 @@ namespace TWAINClient.Source
             for (int i = 0; i < lines.Count; i++)
             {
                 int equals = lines[i].IndexOf('=');
-                if (SectionName(lines[i]) != null)
-                    current = SectionName(lines[i]);
+                string name = SectionName(lines[i]);
+                if (name != null)
+                    current = name;
                 else if (equals > 0 && section.Equals(current, StringComparison.OrdinalIgnoreCase)
                          && lines[i].Substring(0, equals).Trim().Equals(key, StringComparison.OrdinalIgnoreCase))
                     return i;

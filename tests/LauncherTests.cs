@@ -58,11 +58,14 @@ namespace Tests
         [Fact]
         public void MonoThreadTestShowsTheDialogWhileTheLibraryIsLoaded()
         {
+            Form1 dialog = null;
             Click("button1", 1, open =>
             {
+                dialog = open[0];
                 Assert.True(open[0].Visible && open[0].Modal);
                 Assert.True(Module1.hLib != null && SdkLoaded());
             });
+            Assert.True(dialog.IsDisposed);
         }
 
         [Fact]

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using TWAINClient;
 using TWAINClient.Source;
@@ -27,11 +28,16 @@ namespace Tests
         private static void Enter(string settings)
         {
             foreach (var watcher in new[] { "m_Watcher", "memory_Watcher" })
-                ((FileSystemWatcher)typeof(CustomApplicationContext).GetField(watcher, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).EnableRaisingEvents = false;
+                Watcher(watcher).EnableRaisingEvents = false;
             Environment.CurrentDirectory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
             foreach (var folder in CacheFolders.Concat(new[] { @"C:\ClioSensor" }))
                 Directory.CreateDirectory(folder);
             File.WriteAllText(Settings, "[TWAINClient]\n" + settings);
+        }
+
+        private static FileSystemWatcher Watcher(string name)
+        {
+            return (FileSystemWatcher)typeof(CustomApplicationContext).GetField(name, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
         }
 
         private static CustomApplicationContext Start(string settings)
@@ -114,12 +120,25 @@ namespace Tests
 
             WaitFor(() => Globals.mainForm != null && Globals.mainForm.Visible
                 && ((PictureBox)Globals.mainForm.Controls["previewPictureBox"]).Image?.Size == new Size(7, 5));
+            Assert.Equal(ApartmentState.STA, Globals.mainForm.Invoke(new Func<ApartmentState>(() => Thread.CurrentThread.GetApartmentState())));
         }
 
         [Fact]
         public void TransferMarkerIsDeletedAndTheChosenModeRuns()
         {
             Start("SoftwareMode=SidexisXG\n");
+            var failed = Watcher("memory_Watcher");
+            var disposed = false;
+            failed.Disposed += delegate { disposed = true; };
+            var error = Task.Run(() => typeof(CustomApplicationContext).GetMethod("WatcherErrorPass", BindingFlags.Static | BindingFlags.NonPublic)
+                .Invoke(null, new object[] { failed, new ErrorEventArgs(new IOException()) }));
+            WaitFor(() =>
+            {
+                foreach (var box in Application.OpenForms.Cast<Form>().Where(form => form.Text == "").ToArray())
+                    box.BeginInvoke(new Action(box.Close));
+                return error.IsCompleted;
+            });
+            Assert.True(disposed);
             var marker = Lay(@"C:\Clio TWAIN", "transfer.pass", 0);
 
             WaitFor(() => !File.Exists(marker) && ModeLines().Contains("SidexisXG mode: SIDEXIS XG is not running"));

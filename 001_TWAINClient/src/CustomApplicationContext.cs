@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.IO;
-using System.Threading.Tasks;
 using System.Threading;
 using System.Linq;
 using TWAINClient.Properties;
@@ -162,9 +161,11 @@ namespace TWAINClient
             if (Globals.mainForm == null)
             {
                 Globals.mainForm = new MainForm();
-                // Application.Run gives the main form its own message loop on a pool thread,
+                // Application.Run gives the main form its own message loop on an STA thread,
                 // separate from the tray's loop.
-                Task.Run(() => { Application.Run(Globals.mainForm); }); // Main Form cannot run on the UI thread so we start it in the new thread
+                var thread = new Thread(() => { Application.Run(Globals.mainForm); }) { IsBackground = true }; // Main Form cannot run on the UI thread so we start it in the new thread
+                thread.SetApartmentState(ApartmentState.STA);
+                thread.Start();
             }
             else
             {
@@ -258,6 +259,7 @@ namespace TWAINClient
 
             // A new instance replaces the failed watcher. WatchFile sets its path and filter and
             // subscribes its handlers.
+            m_Watcher.Dispose();
             m_Watcher = new FileSystemWatcher();
             // Retries every 5 seconds until the folder can be watched again. This blocks the
             // thread that raised the error until then.
@@ -280,6 +282,7 @@ namespace TWAINClient
             MessageBox.Show("A FileSystemWatcher error has occurred: " + ex.Message);
 
             // Same recovery as WatcherError, for the .pass watcher.
+            memory_Watcher.Dispose();
             memory_Watcher = new FileSystemWatcher();
             while (!memory_Watcher.EnableRaisingEvents)
             {

@@ -95,6 +95,7 @@ namespace IntraOralUsbSDK
                 // skipped.
                 if (!dlg.IsDisposed)
                     dlg.ShowDialog();
+                dlg.Dispose();
 
                 // ShowDialog blocks until the dialog closes, so the library stays loaded for its
                 // whole lifetime.

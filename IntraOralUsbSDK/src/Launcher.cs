@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using System.Windows.Forms;
-using System.Runtime.InteropServices;
 using System.ComponentModel;
 
 namespace IntraOralUsbSDK
@@ -33,9 +32,8 @@ namespace IntraOralUsbSDK
 
         private void ComponentFini()
         {
-            System.ComponentModel.Container container = components;
-            if (container != null)
-                ((IDisposable)container).Dispose();
+            if (components != null)
+                components.Dispose();
         }
 
         private void InitializeComponent()
@@ -89,7 +87,7 @@ namespace IntraOralUsbSDK
         {
             if (LoadLibraryW())
             {
-                IntraOralUsbSDK.Form1 dlg = new Form1(tThreadNb.TNb_1);
+                Form1 dlg = new Form1(tThreadNb.TNb_1);
 
                 // Showing a disposed form throws, so a dialog disposed during construction is
                 // skipped.
@@ -149,7 +147,7 @@ namespace IntraOralUsbSDK
 
         public void Thread1Process()
         {
-            IntraOralUsbSDK.Form1 dlg = new Form1(tThreadNb.TNb_1);
+            Form1 dlg = new Form1(tThreadNb.TNb_1);
 
             if (!dlg.IsDisposed)
             {
@@ -162,7 +160,7 @@ namespace IntraOralUsbSDK
 
         public void Thread2Process()
         {
-            IntraOralUsbSDK.Form1 dlg = new Form1(tThreadNb.TNb_2);
+            Form1 dlg = new Form1(tThreadNb.TNb_2);
 
             if (!dlg.IsDisposed)
             {
@@ -175,7 +173,6 @@ namespace IntraOralUsbSDK
             }
         }
 
-        [return: MarshalAs(UnmanagedType.U1)]
         unsafe private bool LoadLibraryW()
         {
             bool bRet = Module1.LoadLibraryW();
@@ -187,7 +184,7 @@ namespace IntraOralUsbSDK
 
                 // A failed load can still leave a handle set; release it and clear it so a later
                 // FreeLibrary does nothing.
-                if (IntPtr.Zero != (IntPtr)Module1.hLib)
+                if (Module1.hLib != null)
                 {
                     Module1.FreeLibrary(Module1.hLib);
                     Module1.hLib = null;
@@ -199,7 +196,7 @@ namespace IntraOralUsbSDK
 
         unsafe private void FreeLibrary()
         {
-            if (IntPtr.Zero != (IntPtr)Module1.hLib)
+            if (Module1.hLib != null)
             {
                 Module1.FreeLibrary(Module1.hLib);
                 // Clearing the handle makes repeated calls harmless.
@@ -208,7 +205,7 @@ namespace IntraOralUsbSDK
         }
 
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool b)
+        protected override void Dispose(bool b)
         {
             if (b)                     // Managed and native resources
             {

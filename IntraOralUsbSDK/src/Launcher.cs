@@ -85,7 +85,7 @@ namespace IntraOralUsbSDK
 
         private void OnMonoThread(System.Object sender, System.EventArgs e)
         {
-            if (LoadLibraryW())
+            if (LoadLibrary())
             {
                 Form1 dlg = new Form1(tThreadNb.TNb_1);
 
@@ -105,7 +105,7 @@ namespace IntraOralUsbSDK
 
         private void OnMultiThread(System.Object sender, System.EventArgs e)
         {
-            if (LoadLibraryW())
+            if (LoadLibrary())
             {
                 // Create the threads
                 m_Thread1 = new Thread(new ThreadStart(Thread1Process));
@@ -173,9 +173,9 @@ namespace IntraOralUsbSDK
             }
         }
 
-        unsafe private bool LoadLibraryW()
+        unsafe private bool LoadLibrary()
         {
-            bool bRet = Module1.LoadLibraryW();
+            bool bRet = Module1.LoadLibrary();
 
             if (!bRet)
             {
@@ -205,9 +205,9 @@ namespace IntraOralUsbSDK
         }
 
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-        protected override void Dispose(bool b)
+        protected override void Dispose(bool disposing)
         {
-            if (b)                     // Managed and native resources
+            if (disposing)             // Managed and native resources
             {
                 try
                 {

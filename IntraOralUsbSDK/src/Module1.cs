@@ -17,7 +17,7 @@ namespace IntraOralUsbSDK
         public static extern bool FreeLibrary(void* hLibModule);
 
         /// <summary>Loads the SDK library and keeps its handle in hLib.</summary>
-        public static bool LoadLibraryW()
+        public static bool LoadLibrary()
         {
             hLib = LoadLibraryW("IO_XRayUSB_MD_VC80.dll");
             return hLib != null;

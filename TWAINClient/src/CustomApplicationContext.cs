@@ -54,7 +54,7 @@ namespace TWAINClient
             // Int16.Parse runs outside the try, so a missing or non-numeric KeepCachedDuration
             // throws out of the constructor. For example, 30 deletes files last accessed more than
             // 30 days ago.
-            var daysToKeep = Int16.Parse(MyIni.Read("KeepCachedDuration", "TWAINClient"));
+            var daysToKeep = Int16.Parse(MyIni.Read("KeepCachedDuration", IniFile.IniTWAINClientSection));
 
             try
             {

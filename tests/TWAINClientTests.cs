@@ -22,7 +22,7 @@ namespace Tests
         private static readonly string LogFile = Path.Combine(@"C:\ClioSensor", "ClioSensor.log");
         private static readonly string[] CacheFolders = { @"C:\Clio TWAIN", @"C:\Clio TWAIN\CachedImages", @"C:\Clio TWAIN\CachedImages\Processed" };
 
-        // Makes a new working folder laid as the program's the current folder, as for a new start of
+        // Makes a new working folder laid out as the program's current folder, as for a new start of
         // the program: the static watchers of an earlier test stop, so that the next context
         // starts them in this folder.
         private static void Enter(string settings)
